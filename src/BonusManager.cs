@@ -22,6 +22,8 @@ public class BonusManager : Singleton<BonusManager>
 
 	private void Awake()
 	{
+        m_dropTimer.OnElapsed = DropBonus;
+
         if (m_isActivateWhenAwake)
         {
             OnStartGame();

@@ -21,7 +21,7 @@ public class DailyBonus : MonoBehaviour
 
     public static AcceptedDailyBonus dailyBonus = new AcceptedDailyBonus();
 
-    string url = "https://daily.example/day";
+    public string url = "https://daily.example/day";
 
     void Awake()
     {

@@ -1,0 +1,5 @@
+public enum AchievementType
+{
+    Level,
+    GamesRemaind
+}

@@ -1,0 +1,6 @@
+public enum PlayMode
+{
+    SINGLE_PLAYER,
+    Campaign,
+    Survival
+}
