@@ -72,7 +72,12 @@ namespace UnityEngine
         public bool playOnAwake = true;
 
         public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
+        public void Play()
+        {
+            isPlaying = true;
+            Debug.Log("[Audio] " + name + " plays " + clip);
+        }
+
         public void Stop() { isPlaying = false; }
     }
 

@@ -286,6 +286,7 @@ namespace UnityEngine
         {
             foreach (var go in SceneObjects().Where(go => go.transform.parent == null).ToArray()) DestroyNow(go);
             Build(s_scenes[index]);
+            Debug.Log("[Engine] scene " + index + " loaded");
         }
 
         public static void Step(int frames = 1)
@@ -349,7 +350,7 @@ namespace UnityEngine
             IsQuit = false;
         }
 
-        internal static IEnumerable<GameObject> SceneObjects() { return s_objects.Where(go => go.InScene).ToArray(); }
+        public static IEnumerable<GameObject> SceneObjects() { return s_objects.Where(go => go.InScene).ToArray(); }
 
         /// <summary>Brings a script's Awake, OnEnable and OnDisable up to date with its object's state.</summary>
         internal static void Sync(Component component)
@@ -448,24 +449,30 @@ namespace UnityEngine
         internal static void DestroyNow(Object obj)
         {
             if (ReferenceEquals(obj, null) || obj.m_destroyed) return;
-            if (obj is GameObject go)
+            var go = obj as GameObject;
+            if (go != null)
             {
                 foreach (Transform child in go.transform) DestroyNow(child.gameObject);
-                foreach (var component in go.m_components.ToArray()) DestroyNow(component);
+            }
+            var components = go != null ? go.m_components.ToArray() : obj is Component c ? new[] { c } : new Component[0];
+            // Every script is disabled before any component goes, as in Unity.
+            foreach (var b in components.OfType<MonoBehaviour>().Where(b => b.m_on))
+            {
+                b.m_on = false;
+                Call(b, "OnDisable");
+            }
+            foreach (var b in components.OfType<MonoBehaviour>().Where(b => b.m_awoken)) Call(b, "OnDestroy");
+            foreach (var component in components)
+            {
+                component.m_destroyed = true;
+                if (!(component is Transform)) component.gameObject.m_components.Remove(component);
+            }
+            if (go != null)
+            {
                 go.transform.SetParent(null);
                 s_objects.Remove(go);
             }
-            else if (obj is MonoBehaviour b)
-            {
-                if (b.m_on)
-                {
-                    b.m_on = false;
-                    Call(b, "OnDisable");
-                }
-                if (b.m_awoken) Call(b, "OnDestroy");
-            }
             obj.m_destroyed = true;
-            if (obj is Component c && !(obj is Transform)) c.gameObject.m_components.Remove(c);
         }
 
         /// <summary>Instantiate: copies the object, its children and components; references inside
