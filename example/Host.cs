@@ -92,7 +92,7 @@ public static class Host
         return go.AddComponent<T>();
     }
 
-    static T Asset<T>(string name) where T : Component
+    public static T Asset<T>(string name) where T : Component
     {
         return Engine.MarkAsset(new GameObject(name)).AddComponent<T>();
     }
@@ -105,7 +105,7 @@ public static class Host
         return point;
     }
 
-    static Pull MakePull<T>(string name) where T : Component
+    public static Pull MakePull<T>(string name) where T : Component
     {
         var pull = Add<Pull>(name);
         pull.m_prefab = Asset<T>(name).gameObject;
