@@ -97,7 +97,7 @@ public static class Host
         return Engine.MarkAsset(new GameObject(name)).AddComponent<T>();
     }
 
-    static Transform Point(string name, Transform parent, float x)
+    public static Transform Point(string name, Transform parent, float x)
     {
         var point = new GameObject(name).transform;
         point.parent = parent;

@@ -97,7 +97,8 @@ namespace UnityEngine
         /// <summary>The angle in degrees between two rotations.</summary>
         public static float Angle(Quaternion a, Quaternion b)
         {
-            return (float)(Math.Acos(Math.Min(Math.Abs(Dot(a, b)), 1)) * 360 / Math.PI);
+            var dot = Math.Min(Math.Abs(Dot(a, b)), 1);
+            return dot > 1 - 1e-6f ? 0 : (float)(Math.Acos(dot) * 360 / Math.PI);
         }
     }
 
