@@ -38,10 +38,9 @@ public static class Host
         {
             case "send":
                 var target = Find(words[1]);
-                var method = target.GetComponents<MonoBehaviour>().Select(b => b.GetType().GetMethod(words[2], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    .FirstOrDefault(m => m != null);
-                var parameters = method == null ? new ParameterInfo[0] : method.GetParameters();
-                target.SendMessage(words[2], words.Length > 3 && parameters.Length == 1 ? Convert.ChangeType(words[3], parameters[0].ParameterType) : null);
+                var parameter = target.GetComponents<MonoBehaviour>().SelectMany(b => b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    .Where(m => m.Name == words[2] && m.GetParameters().Length == 1).Select(m => m.GetParameters()[0]).FirstOrDefault();
+                target.SendMessage(words[2], words.Length > 3 && parameter != null ? Convert.ChangeType(words[3], parameter.ParameterType) : null);
                 break;
             case "touch":
                 var other = Find(words[2]);

@@ -380,14 +380,17 @@ namespace UnityEngine
         internal static void Call(MonoBehaviour b, string name, object arg = null)
         {
             MethodInfo method;
-            if (!s_methods.TryGetValue((b.GetType(), name), out method))
+            var key = (b.GetType(), name + (arg == null ? "" : "(arg)"));
+            if (!s_methods.TryGetValue(key, out method))
             {
+                // Of overloads, the one that takes the argument given, or none.
                 for (var type = b.GetType(); method == null && type != typeof(MonoBehaviour); type = type.BaseType)
                 {
                     method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(m => m.Name == name && m.GetParameters().Length <= 1);
+                        .Where(m => m.Name == name && m.GetParameters().Length <= 1)
+                        .OrderBy(m => m.GetParameters().Length == (arg == null ? 0 : 1) ? 0 : 1).FirstOrDefault();
                 }
-                s_methods[(b.GetType(), name)] = method;
+                s_methods[key] = method;
             }
             if (method == null) return;
             try
