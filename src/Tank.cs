@@ -1,5 +1,3 @@
-using UnityEngine;
-
 public class Tank : GameObjectBase
 {
     public int m_health = 100;

@@ -28,7 +28,6 @@ namespace UnityEngine
 
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * Mathf.Clamp01(t); }
-        public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
     }
 
     public struct Quaternion
@@ -131,9 +130,8 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random s_random = new System.Random();
+        static readonly System.Random s_random = new System.Random();
 
-        public static void InitState(int seed) { s_random = new System.Random(seed); }
         public static float Range(float min, float max) { return min + (float)s_random.NextDouble() * (max - min); }
         public static int Range(int min, int max) { return min < max ? s_random.Next(min, max) : min; }
     }
