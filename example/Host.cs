@@ -34,6 +34,13 @@ public static class Host
 
     static void Command(string[] words)
     {
+        var names = words.Skip(1).Take(words[0] == "send" ? 1 : words[0] == "touch" ? 2 : 0);
+        var missing = names.FirstOrDefault(name => Find(name) == null);
+        if (missing != null)
+        {
+            Console.WriteLine("no active object named " + missing);
+            return;
+        }
         switch (words[0])
         {
             case "send":
@@ -63,10 +70,10 @@ public static class Host
         }
     }
 
-    /// <summary>The first active object whose name starts with that text.</summary>
+    /// <summary>The first active object whose name starts with that text, or null.</summary>
     public static GameObject Find(string name)
     {
-        return Engine.SceneObjects().First(go => go.activeInHierarchy && go.name.StartsWith(name));
+        return Engine.SceneObjects().FirstOrDefault(go => go.activeInHierarchy && go.name.StartsWith(name));
     }
 
     /// <summary>Registers the two scenes and the Resources assets.</summary>

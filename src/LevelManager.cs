@@ -234,8 +234,9 @@ public class LevelManager : Singleton<LevelManager>
 			currentEnemyCount--;
 			TankDestroyed++;
 		}
-		// currentEnemyCount is set by LoadTank from the wave's children.
-		if (currentEnemyCount == 0 && OnWin != null)
+		// currentEnemyCount is set by LoadTank from the wave's children. Only an enemy's explosion
+		// can win.
+		if (t.CompareTag("EnemyTank") && currentEnemyCount == 0 && OnWin != null)
 		{
 			OnWin();
 		}

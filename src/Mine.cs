@@ -45,10 +45,11 @@ public class Mine : MonoBehaviour
     private void OnEnable()
     {
         // Drops a radius check queued before the mine was disabled, so a re-enabled mine starts
-        // unexploded with nothing pending.
+        // unexploded with nothing pending and no remembered tank.
         CancelInvoke("CheckDamageRadius");
 
         m_isExploded = false;
+        m_contactedTank = null;
     }
 
     private void OnDisable()

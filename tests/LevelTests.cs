@@ -81,6 +81,7 @@ public class LevelTests : GameTest
 		Levels.currentLevel.tankList[0].Damage(80, null);
 		Assert.Equal(0, wins);
 		Levels.currentLevel.tankList[1].Damage(80, null);
+		Levels.player.Damage(100, null);
 		Assert.Equal(1, wins);
 		Assert.Equal("interstitial at Home Screen", Chartboost.requests.Single());
 		Assert.Equal("achievement_level_1", PlayGamesPlatform.Instance.progress.Single().Key);

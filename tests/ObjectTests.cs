@@ -155,16 +155,21 @@ public class ObjectTests : GameTest
 		TankManager.OnTankExploded += exploded.Add;
 		var enemy = Levels.currentLevel.tankList[0];
 		var barrier = Levels.currentLevel.m_barriers[0];
-		Levels.player.transform.position = new Vector3(3, 0, 0);
-		barrier.transform.GetChild(0).gameObject.SendMessage("OnTriggerEnter", Body(enemy));
-		Assert.Equal(new[] { enemy }, exploded);
+		var mine = barrier.transform.GetChild(0).GetComponent<Mine>();
+		mine.gameObject.SendMessage("OnTriggerEnter", Body(Levels.player));
+		Assert.Equal(20, Levels.player.m_health);
 		Assert.False(barrier.activeSelf);
 		Assert.Equal(1, Explosions());
 		var camera = Camera.main.GetComponent<AudioSource>();
 		Assert.True(camera.isPlaying && camera.clip.name == "boom");
-		Assert.Equal(100, Levels.player.m_health);
+		Assert.Equal(80, enemy.m_health);
 		Seconds(0.2f);
-		Assert.Equal(60, Levels.player.m_health);
+		Assert.Equal((40, 20), (enemy.m_health, Levels.player.m_health));
+		Levels.RetryLevel();
+		Levels.player.transform.position = new Vector3(4, 0, 0);
+		mine.Explode();
+		Seconds(0.2f);
+		Assert.Equal(new[] { Levels.player }, exploded);
 	}
 
 	[Fact]

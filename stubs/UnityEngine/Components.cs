@@ -231,8 +231,15 @@ namespace UnityEngine
 
     public static class Application
     {
-        /// <summary>The host's scene of that index is built on the next frame.</summary>
-        public static void LoadLevelAsync(int index) { Engine.s_pendingScene = index; }
+        /// <summary>
+        /// The host's scene of that index is built on the next frame; an index the host never
+        /// registered is reported, and the current scene stays.
+        /// </summary>
+        public static void LoadLevelAsync(int index)
+        {
+            if (Engine.s_scenes.ContainsKey(index)) Engine.s_pendingScene = index;
+            else Debug.Log("Error: scene " + index + " couldn't be loaded, it is not in the build");
+        }
         public static void Quit() { Engine.Quit(); }
     }
 

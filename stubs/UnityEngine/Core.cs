@@ -249,7 +249,7 @@ namespace UnityEngine
         internal static readonly List<Object> s_toDestroy = new List<Object>();
         internal static readonly List<Scheduled> s_scheduled = new List<Scheduled>();
         static readonly List<Routine> s_routines = new List<Routine>();
-        static readonly Dictionary<int, Action> s_scenes = new Dictionary<int, Action>();
+        internal static readonly Dictionary<int, Action> s_scenes = new Dictionary<int, Action>();
         internal static readonly Dictionary<string, Object> s_resources = new Dictionary<string, Object>();
         static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
         internal static int s_pendingScene = -1;
