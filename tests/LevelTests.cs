@@ -186,13 +186,15 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void SceneLoader_LoadsTheSceneOfItsIndex()
+	public void SceneLoader_LoadsTheSceneOfItsIndex_AndKeepsTheSceneForOneNotInTheBuild()
 	{
-		Host.Setup(Server.url);
+		Engine.RegisterScene(0, () => Host.Add<LoadScene>("LoadScene").m_indexScene = 2);
+		Engine.RegisterScene(2, () => Host.Add<LoadScene>("Loader").m_indexScene = 7);
 		Engine.LoadScene(0);
-		Engine.Step(2);
+		Engine.Step(3);
 		Assert.Null(GameObject.Find("LoadScene"));
-		Assert.NotNull(GameObject.Find("LevelManager"));
+		Assert.NotNull(GameObject.Find("Loader"));
+		Assert.Contains("Error: scene 7", Log);
 	}
 
 	static Bonus[] Bonuses()

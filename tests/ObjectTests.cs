@@ -131,19 +131,25 @@ public class ObjectTests : GameTest
 		sun.m_from = new GameObject("From");
 		sun.m_to = new GameObject("To");
 		sun.m_to.transform.rotation = Quaternion.Euler(90, 0, 0);
-		sun.m_sunLightColorInterpolator = sun.m_skyColorInterpolator = sun.m_ambientColorInterpolator =
-			new InterpolationColor { m_middle = new Color(1, 1, 1), m_end = new Color(1, 0, 0) };
-		sun.m_sunIntensityInterpolator = sun.m_skyIntensityInterpolator = new InterpolationFloat { m_middle = 1, m_end = 0.5f };
+		sun.m_sunLightColorInterpolator = new InterpolationColor { m_middle = new Color(1, 0, 0) };
+		sun.m_ambientColorInterpolator = new InterpolationColor { m_middle = new Color(0, 1, 0) };
+		sun.m_skyColorInterpolator = new InterpolationColor();
+		sun.m_sunIntensityInterpolator = new InterpolationFloat { m_middle = 1, m_end = 0.5f };
+		sun.m_skyIntensityInterpolator = new InterpolationFloat();
 		sun.m_angleSunAfternoon = 60;
 		sun.m_iteration = 4;
-		sun.m_currentNumIteration = 3;
+		sun.m_currentNumIteration = 1;
 		sun.m_isCalculate = true;
 		Engine.Step();
 		Assert.False(sun.m_isCalculate);
-		Assert.True(Quaternion.Angle(Quaternion.Euler(67.5f, 0, 0), sun.transform.rotation) < 0.01f);
-		Assert.True(Quaternion.Angle(Quaternion.Euler(0, 180, 0), light.transform.localRotation) < 0.01f);
-		Assert.Equal((0.75f, new Color(1, 0.5f, 0.5f)), (light.intensity, light.color));
-		Assert.Equal(light.color, RenderSettings.ambientLight);
+		Assert.True(Quaternion.Angle(Quaternion.Euler(22.5f, 0, 0), sun.transform.rotation) < 0.01f);
+		Assert.True(Quaternion.Angle(Quaternion.Euler(0, 240, 0), light.transform.localRotation) < 0.01f);
+		Assert.Equal((0.5f, new Color(0.5f, 0, 0, 0.5f)), (light.intensity, light.color));
+		Assert.Equal(new Color(0, 0.5f, 0, 0.5f), RenderSettings.ambientLight);
+		sun.m_currentNumIteration = 3;
+		sun.m_isCalculate = true;
+		Engine.Step();
+		Assert.Equal(0.75f, light.intensity);
 	}
 
 	[Fact]
@@ -261,12 +267,14 @@ public class ObjectTests : GameTest
 		target.position = new Vector3(10, 0, 0);
 		target.rotation = Quaternion.Euler(0, 90, 0);
 		var expected = new[] { new Vector3(10, 0, 0), new Vector3(14, 3, 0), new Vector3(10, 0, 0), new Vector3(10, 0, 0), new Vector3(10, 3, 4), new Vector3(10, 0, -5) };
+		var yaws = new[] { 90, 180, 90, 0, 0, 0 };
 		for (int i = 0; i < 6; i++)
 		{
 			provider.m_orientationType = (ParticleProvider.OrientationType)i;
 			var particle = provider.PlayToTarget(target).transform;
 			Assert.Same(target, particle.parent);
 			Assert.True(Near(expected[i], particle.position), provider.m_orientationType.ToString());
+			Assert.True(Quaternion.Angle(Quaternion.Euler(0, yaws[i], 0), particle.rotation) < 0.01f, provider.m_orientationType.ToString());
 			Assert.True(particle.GetComponent<ParticleSystem>().isPlaying && particle.GetChild(0).GetComponent<ParticleSystem>().isPlaying);
 		}
 	}

@@ -33,6 +33,7 @@ public class ServicesTests : GameTest
 		Assert.Equal(new[] { "init", "load" }, StartAppWrapper.requests);
 		var money = PlayerMoney.Money;
 		Chartboost.didCompleteRewardedVideo(CBLocation.HomeScreen, 50);
+		Assert.Equal(money + 50, PlayerMoney.Money);
 		AdsController.Instance.enabled = false;
 		Chartboost.didCompleteRewardedVideo(CBLocation.HomeScreen, 50);
 		Assert.Equal(money + 50, PlayerMoney.Money);

@@ -88,8 +88,8 @@ public class ToolTests : GameTest
 	public void StaticBatching_CombinesItsObjectAtStart()
 	{
 		var combine = Host.Add<StaticBatchCombine>("Static");
-		Engine.Step();
-		Assert.Contains(combine.gameObject, StaticBatchingUtility.roots);
+		Engine.Step(3);
+		Assert.Single(StaticBatchingUtility.roots, combine.gameObject);
 	}
 
 	[Fact]
