@@ -152,13 +152,20 @@ public class ObjectTests : GameTest
 		Assert.Equal(0.75f, light.intensity);
 	}
 
-	[Fact]
-	public void Mine_ATanksContactBlowsItUp_AndHurtsTanksNearbyAfterADelay()
+	/// <summary>Level 1 loaded; the tanks that explode from here on.</summary>
+	List<Tank> Exploded()
 	{
 		Game();
 		Click("0");
 		var exploded = new List<Tank>();
 		TankManager.OnTankExploded += exploded.Add;
+		return exploded;
+	}
+
+	[Fact]
+	public void Mine_ATanksContactBlowsItUp_AndHurtsTanksNearbyAfterADelay()
+	{
+		var exploded = Exploded();
 		var enemy = Levels.currentLevel.tankList[0];
 		var barrier = Levels.currentLevel.m_barriers[0];
 		var mine = barrier.transform.GetChild(0).GetComponent<Mine>();
@@ -181,10 +188,7 @@ public class ObjectTests : GameTest
 	[Fact]
 	public void Mine_BulletsSetItOff_ItChainsToMinesInReach_AndExplodesOnceUntilEnabledAgain()
 	{
-		Game();
-		Click("0");
-		var exploded = new List<Tank>();
-		TankManager.OnTankExploded += exploded.Add;
+		var exploded = Exploded();
 		var barriers = Levels.currentLevel.m_barriers;
 		barriers[1].transform.position = new Vector3(5, 0, 0);
 		var mine = barriers[0].transform.GetChild(0).GetComponent<Mine>();
