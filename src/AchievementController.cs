@@ -30,6 +30,7 @@ public class AchievementController : Singleton<AchievementController> {
 
         PlayerPrefs.SetInt("achievementLevel", mLevel);
         PlayerPrefs.SetInt("achievementGames", mGames);
+        PlayerPrefs.Save();
     }
 
     public void SetLevel(int level) {
@@ -49,6 +50,7 @@ public class AchievementController : Singleton<AchievementController> {
         if (mLevel < level) {
             mLevel = level;
         }
+        Save();
     }
 
     public void AdjustGamesCount() {
@@ -65,7 +67,7 @@ public class AchievementController : Singleton<AchievementController> {
                 }
             }
         }
-
+        Save();
     }
 
 	private void Awake() {
@@ -77,8 +79,7 @@ public class AchievementController : Singleton<AchievementController> {
 	}
 
     /// <summary>
-    /// Counts are written to PlayerPrefs only here, so changes since Awake are kept only if
-    /// OnDestroy runs.
+    /// Counts are also written on each change, so they are kept when OnDestroy never runs.
     /// </summary>
     private void OnDestroy() {
         Save();

@@ -22,6 +22,7 @@ public class AdsController : Singleton<AdsController> {
 
     private void Save() {
         PlayerPrefs.SetInt("launchCount", launchCount);
+        PlayerPrefs.Save();
     }
 
     private void mobFoxInitialize() {

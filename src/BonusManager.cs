@@ -4,7 +4,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Keeps pools of unused bonus prefabs and free spawn points. Each live bonus takes one of each and
-/// returns them when destroyed, so two live bonuses never share a prefab or a point.
+/// returns them when destroyed or when the next game starts, so two bonuses of a game never share
+/// a prefab or a point.
 /// </summary>
 public class BonusManager : Singleton<BonusManager>
 {
@@ -63,6 +64,12 @@ public class BonusManager : Singleton<BonusManager>
 
     private void OnStartGame()
     {
+        // Bonuses left from the last game hide, and their prefabs and points go back now.
+        HideAllBonuses();
+        foreach (var bonus in m_bonuses.ToArray())
+        {
+            OnWillDestroy(bonus);
+        }
         m_points.Clear();
         m_points.AddRange(LevelManager.instance.currentLevel.BonusPoints);
 

@@ -170,11 +170,11 @@ public class LevelManager : Singleton<LevelManager>
 				Singleton<AppsFlyerController>.Instance.TrackLevel("Survival",currentPlayedSurviveLevel.ToString());
 				break;
 		}
-		// Only winning the furthest open level unlocks a new one. currentCompleteCompaignLevel
-		// counts open levels: with 3 open, winning index 2 makes it 4.
+		// Only winning the furthest open level unlocks a new one, while one is left.
+		// currentCompleteCompaignLevel counts open levels: with 3 of 4 open, winning index 2 makes it 4.
 		if (currentPlayMode == PlayMode.Campaign)
 		{
-			if (SelectedLevelNumber == currentCompleteCompaignLevel-1)
+			if (SelectedLevelNumber == currentCompleteCompaignLevel-1 && currentCompleteCompaignLevel < availableLevels.Count)
 			{
 				currentCompleteCompaignLevel = SelectedLevelNumber+2;
 			}		

@@ -132,12 +132,11 @@ public class Pull : MonoBehaviour {
 	
 	public void Clear() {
 		foreach(PulledObject pulledObject in m_activeObjects) {
-			// Destroy receives the component here, so only the PulledObject component is removed.
-			Destroy(pulledObject);
+			Destroy(pulledObject.gameObject);
 		}
 		m_activeObjects.Clear();
 		foreach(PulledObject pulledObject in m_unusedOjects) {
-			Destroy(pulledObject);
+			Destroy(pulledObject.gameObject);
 		}
 		m_unusedOjects.Clear();
 	}

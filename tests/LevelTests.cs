@@ -121,6 +121,7 @@ public class LevelTests : GameTest
 		Assert.Equal(("Location1", 2), Current());
 		Levels.NextCompaignLevel();
 		Assert.Equal(("Location2", 3), Current());
+		WinWave();
 		Levels.NextCompaignLevel();
 		Assert.Equal(("Location2", 3), Current());
 

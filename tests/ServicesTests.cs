@@ -17,8 +17,10 @@ public class ServicesTests : GameTest
 		Game();
 		AchievementController.Instance.SetLevel(2);
 		AchievementController.Instance.AdjustGamesCount();
-		AchievementController.Instance.AdjustGamesCount();
 		Assert.Equal(new[] { Pair("achievement_level_2", 100.0) }, PlayGamesPlatform.Instance.progress);
+		NewLaunch();
+		Game();
+		AchievementController.Instance.AdjustGamesCount();
 		Relaunch();
 		Game();
 		AchievementController.Instance.AdjustGamesCount();
@@ -45,6 +47,9 @@ public class ServicesTests : GameTest
 		Game();
 		Assert.Equal(new[] { "request mobfox-key" }, MobFox.requests);
 		Assert.Equal(new[] { "init", "load", "show", "load" }, StartAppWrapper.requests);
+		NewLaunch();
+		Game();
+		Assert.Equal(new[] { "request mobfox-key", "show" }, MobFox.requests);
 	}
 
 	[Fact]

@@ -57,7 +57,8 @@ public class ToolTests : GameTest
 		pull.Remove(first);
 		Assert.Equal(3, pull.m_unusedOjects.Count);
 		pull.Generate(1);
-		Assert.Single(pull.m_unusedOjects);
+		Engine.Step();
+		Assert.Equal((1, 2), (pull.m_unusedOjects.Count, pull.transform.childCount));
 		pull.Clear();
 		Assert.Empty(pull.m_unusedOjects);
 	}
