@@ -341,7 +341,7 @@ public class LevelManager : Singleton<LevelManager>
 			}
 		}
 		GameObject tankWaves = Resources.Load(pathTo) as GameObject;
-		tankWaves = Instantiate(tankWaves) as GameObject;
+		tankWaves = Instantiate(tankWaves);
 		tankWaves.transform.parent = currentLevel.tanks.transform;
 		Transform childs = currentLevel.tanks.transform.GetChild(0);
 		currentLevel.ResetBarriers();
@@ -384,7 +384,7 @@ public class LevelManager : Singleton<LevelManager>
 			Destroy(prevLvl);
 		}		
 		var level = Resources.Load(pathToLevel + levelNumber) as GameObject;
-		level = Instantiate(level) as GameObject;
+		level = Instantiate(level);
 		// Strips "(Clone)" so the instance keeps its prefab name.
 		level.name = level.name.Replace("(Clone)", string.Empty);
 		level.transform.parent = transform;

@@ -26,7 +26,7 @@ public class ParticleController : MonoBehaviour
 		Transform t = p.transform;
 		t.position = position;
 		t.rotation = rotation;
-		(p).GetComponent<ParticleSystem>().Play();
+		p.GetComponent<ParticleSystem>().Play();
 		return t;
 	}
 	

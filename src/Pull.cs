@@ -38,7 +38,7 @@ public class Pull : MonoBehaviour {
 		PulledObject pulledObject = null;
 		// When nothing is unused, the pool grows by one new instance instead of failing.
 		if(m_unusedOjects.Count == 0) {
-			GameObject go = Instantiate(m_prefab) as GameObject;
+			GameObject go = Instantiate(m_prefab);
 			pulledObject = GetPulledObject(go);
 			pulledObject.MyPull = this;
 			pulledObject.transform.parent = transform;
@@ -103,7 +103,7 @@ public class Pull : MonoBehaviour {
 		}
 		if(m_prefab != null) {
 			for(int i = 0; i < m_numCopies; i ++) {
-				GameObject go = Instantiate(m_prefab) as GameObject;
+				GameObject go = Instantiate(m_prefab);
 				Push(go);
 			}
 		}

@@ -40,7 +40,7 @@ public class ReplaceTankPrefabs : MonoBehaviour {
 
             GameObject tank = Resources.Load<GameObject>(resourcesPath);
             
-            GameObject newTank = (GameObject) Instantiate(tank);
+            GameObject newTank = Instantiate(tank);
             // Parenting under the placeholder with a zero local pose, then unparenting, copies its
             // world position and rotation.
             newTank.transform.parent = child;
