@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 public class AppsFlyerController : Singleton<AppsFlyerController> {
@@ -22,10 +21,6 @@ public class AppsFlyerController : Singleton<AppsFlyerController> {
             // For example, mode "easy" and level "5" give "level_5_mode_easy_complete", which is
             // sent under the event name "easy".
             var eventAction = "level_" + level + "_mode_" + mode + "_complete";
-            Dictionary<string, string> map = new Dictionary<string, string> {
-                { eventAction, eventAction }
-            };
-
             AppsFlyer.trackEvent(mode, eventAction);
         } else {
             Debug.LogFormat("===== Level '{0}' not exist in tracking levels =====", level);
@@ -34,10 +29,6 @@ public class AppsFlyerController : Singleton<AppsFlyerController> {
 
     public void TrackEvent(string eventAction){
         Debug.LogFormat("===== Log event: Action {0} =====", eventAction);
-        Dictionary<string, string> map = new Dictionary<string, string>{
-            { eventAction, eventAction }
-        };
-
         // The action string is used as both the event name and its value.
         AppsFlyer.trackEvent(eventAction, eventAction);
     }
