@@ -49,7 +49,7 @@ public class InterpolationSunLight : MonoBehaviour {
         // Half the steps, rounded half to even: 24 gives 12, 5 gives 2, 1 gives 0, so m_iteration
         // must be at least 2 to avoid dividing by zero below.
         int numIterationSunAfternoon = System.Convert.ToInt32(m_iteration * 0.5f);
-        float italicStep = 1.0f / numIterationSunAfternoon;
+        float intermediateStep = 1.0f / numIterationSunAfternoon;
         float intermediateParameter = 0.0f;
         float stepSunRotation = 0.0f;
 
@@ -94,7 +94,7 @@ public class InterpolationSunLight : MonoBehaviour {
             m_ambientColorInterpolator.AddInterpolation(i, numIterationSunAfternoon, intermediateParameter);
 
             fromStep += step;
-            intermediateParameter += italicStep;
+            intermediateParameter += intermediateStep;
         }
 
         // m_currentNumIteration must lie in 0 to m_iteration - 1.
